@@ -9,6 +9,7 @@ using Replayer.Actions;
 using Replayer.Model;
 using Replayer.Rendering;
 using Replayer.Resources;
+using Localization = Replayer.Resources.Localization;
 
 namespace MapOverlay
 {
@@ -55,7 +56,7 @@ namespace MapOverlay
         }
         private static string Describe(this PointVarStep step, MarkerSet markers)
         {
-            var text = VisualHelpers.GetLabelByKey(step.TargetKey, markers);
+            var text = VisualHelpers.GetLabelByKey(step.TargetId, markers);
             var abs = Math.Abs(step.Delta);
             // The default format keeps the sign of Delta. The known action ids below use the
             // absolute value, because their format text already states the direction. For example,

@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
 using Replayer.Rendering;
+using Localization = Replayer.Resources.Localization;
 
 
 namespace MapOverlay {
@@ -18,7 +19,7 @@ namespace MapOverlay {
         /// Only the current step is drawn. A mode that matches no case yields an empty sequence.
         /// </summary>
         public static IEnumerable<FrameworkElement> CreateRouteElements(ReplayData board) {
-            switch (board.CurrentMode) {
+            switch (board.Action) {
                 case PointVarStep pointVar: {
                     double targetId = pointVar.TargetId;
                     string text = pointVar.Delta.ToString();
@@ -60,7 +61,7 @@ namespace MapOverlay {
                     for (int index = 0; index < deaths.Length; index++) {
                         // The key is resolved to a cell on the current board state. The result is
                         // cast to short without the -1 check that the flag case does.
-                        short cell = (short) (VisualHelpers.GetCodeByKey(deaths[index].TargetId, board.State));
+                        short cell = (short) (VisualHelpers.GetCodeByKey(deaths[index].TargetId, board.Markers));
                         yield return VisualHelpers.CreateLabel(cell, Localization.DeathText(), System.Windows.Media.Colors.Red, true, 35);
                     }
                     break;
@@ -72,7 +73,7 @@ namespace MapOverlay {
                 }
                 case FlagAction flag: {
                     System.Windows.Media.Color flagColor = System.Windows.Media.Color.FromRgb(102, 255, 255);
-                    int sourceCell = VisualHelpers.GetCodeByKey(flag.SourceId, board.State);
+                    int sourceCell = VisualHelpers.GetCodeByKey(flag.SourceId, board.Markers);
                     // The -1 value means the source key was not found on the board. In that case
                     // the source marker, the line and the label are all skipped.
                     if (sourceCell != -1) {
@@ -183,7 +184,7 @@ namespace MapOverlay {
             line.SetPoints(new System.Windows.Media.PointCollection(new System.Windows.Point[] { start, end }));
             line.StrokeThickness = g;
             line.Stroke = new System.Windows.Media.SolidColorBrush(f);
-            line.SetLineEnd(LineEnd.Arrow);
+            line.SetEnds(BitFlags.Flag2);
             line.Effect = new System.Windows.Media.Effects.DropShadowEffect() { BlurRadius = 5, Color = System.Windows.Media.Colors.Black, ShadowDepth = 0, Opacity = 0.7 };
             return line;
         }
@@ -208,7 +209,7 @@ namespace MapOverlay {
         /// than on it.
         /// </summary>
         private static TextBlock CreateTargetLabel(double d, ReplayData e, string f, System.Windows.Media.Color g) {
-            System.Windows.Point position = VisualHelpers.GetCellPointByKey(d, e.State);
+            System.Windows.Point position = VisualHelpers.GetCellPointByKey(d, e.Markers);
             TextBlock label = new TextBlock() { 
                 Text = f, 
                 Foreground = new System.Windows.Media.SolidColorBrush(g), 
@@ -256,7 +257,7 @@ namespace MapOverlay {
                 // count.
                 HitEntry[] hits = route.Hits.Where(hit => hit.Coordinate.Equals(target)).ToArray();
 
-                System.Windows.Point position = VisualHelpers.GetCellPointByKey(target, board.State);
+                System.Windows.Point position = VisualHelpers.GetCellPointByKey(target, board.Markers);
                 System.Windows.Controls.TextBlock label = new System.Windows.Controls.TextBlock() { FontSize = 35, FontWeight = System.Windows.FontWeights.Bold, HorizontalAlignment = System.Windows.HorizontalAlignment.Center, TextAlignment = System.Windows.TextAlignment.Center, MinWidth = 100, Effect = new System.Windows.Media.Effects.DropShadowEffect() { BlurRadius = 10, Color = System.Windows.Media.Colors.Black, ShadowDepth = 0, Opacity = 0.8 } };
                 System.Windows.Documents.InlineCollection modifier = label.Inlines;
                 modifier.Add(new System.Windows.Documents.Run() { Text = string.Format(Localization.DamageText(), hits.Sum(hit => hit.Weight)), Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 0, 0)) });

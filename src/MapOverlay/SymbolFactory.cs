@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Replayer.Rendering;
+using Localization = Replayer.Resources.Localization;
 
 namespace MapOverlay
 {
@@ -17,7 +18,7 @@ namespace MapOverlay
         /// </summary>
         public static IEnumerable<FrameworkElement> CreateSymbols(ReplayData board, ushort[] codes)
         {
-            foreach (var rule in board.State.Rules)
+            foreach (var rule in board.Markers.Rules)
             {
                 if (rule.Category == Category.Entity)
                 {

@@ -6,6 +6,7 @@ using Microsoft.Extensions.Logging;
 
 using ReactiveUI;
 using Splat;
+using LogLevel = Microsoft.Extensions.Logging.LogLevel;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;

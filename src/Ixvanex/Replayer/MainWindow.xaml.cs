@@ -55,7 +55,7 @@ public partial class MainWindow : ReactiveWindow<MainVM>
             Observable.FromEventPattern<SelectionChangedEventHandler, SelectionChangedEventArgs>(
                           h => StepList.SelectionChanged += h,
                           h => StepList.SelectionChanged -= h)
-                      .Select(selectionChanged => selectionChanged.EventArgs.AddedItems.OfType<ReplayFrame>())
+                      .Select(selectionChanged => selectionChanged.EventArgs.AddedItems.OfType<ReplayData>())
                       .Where(states => states.Any())
                       .Select(states => states.First())
                       .BindTo(ViewModel, v => v.StepSelected)
@@ -115,6 +115,16 @@ public partial class MainWindow : ReactiveWindow<MainVM>
                       .Subscribe(FilterChanged)
                       .DisposeWith(d);
 
+            ViewModel.NextRequested
+                     .ObserveOnDispatcher()
+                     .Subscribe(NextInternal)
+                     .DisposeWith(d);
+
+            ViewModel.PrecRequested
+                     .ObserveOnDispatcher()
+                     .Subscribe(PrecInternal)
+                     .DisposeWith(d);
+
             ViewModel.WhenAnyValue(v => v.LoadingScreen)
                      .Select(l => l ? Visibility.Visible : Visibility.Collapsed)
                      .Subscribe(v => LoadingScreen.Visibility = v)
@@ -148,7 +158,7 @@ public partial class MainWindow : ReactiveWindow<MainVM>
     /// A null list clears the items and leaves no filter. A new list gets its default view filtered
     /// by the step-type checkboxes.
     /// </summary>
-    private void StepsChanged(ReplayFrame[]? steps)
+    private void StepsChanged(ReplayData[]? steps)
     {
         StepList.ItemsSource = steps;
         if (StepList.ItemsSource == null)
@@ -176,19 +186,19 @@ public partial class MainWindow : ReactiveWindow<MainVM>
     /// </summary>
     private bool StepListFilter(object item)
     {
-        if (!(item is ReplayFrame s))
+        if (!(item is ReplayData s))
         {
             return true;
         }
 
         // Flag actions are only subject to the trigger filter when they are not initial and have a
         // cell of 0 or more. Other flags, and every other step type, are always shown.
-        return s.GetMode() switch
+        return s.Action switch
         {
             BoostStep _ => this.ViewModel.BoostStepChecked.Value,
             MarkStep _ => this.ViewModel.MarkStepChecked.Value,
             PointVarStep _ => this.ViewModel.PointVarStepChecked.Value,
-            FlagAction f when !(f.IsInitial || f.Cell < 0) => this.ViewModel.TriggerStepChecked.Value,
+            FlagAction f when !(f.IsInitial || f.TargetCell < 0) => this.ViewModel.TriggerStepChecked.Value,
             _ => true
         };
     }

@@ -113,7 +113,7 @@ namespace Ixvanex.Replayer.Views
 
                 yield return new TabItem
                 {
-                    Header = entity.Marker.GetMonsterName(),
+                    Header = entity.Marker.GetName(),
                     Content = entityView
                 };
             }

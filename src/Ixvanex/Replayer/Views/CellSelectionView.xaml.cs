@@ -77,16 +77,10 @@ namespace Ixvanex.Replayer.Views
             });
             // The vertical line runs from y −25 to 25 at the centre of the cell and rises above
             // the diamond to point at the selected cell.
-            Selection.Children.Add(new WallLine()
+            var line = new WallLine()
             {
                 Stroke = brush,
                 StrokeThickness = 10,
-                Points = new System.Windows.Media.PointCollection
-                {
-                    new Point(50,-25),
-                    new Point(50,25)
-                },
-                HeadWidth = 60,
                 Effect = new DropShadowEffect
                 {
                     ShadowDepth = 0,
@@ -94,7 +88,14 @@ namespace Ixvanex.Replayer.Views
                     Opacity = 0.5,
                     BlurRadius = 5
                 }
+            };
+            line.SetPoints(new System.Windows.Media.PointCollection
+            {
+                new Point(50,-25),
+                new Point(50,25)
             });
+            line.SetHeadAngle(60);
+            Selection.Children.Add(line);
         }
     }
 }

@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using Ixvanex.FightService.Actions;
 using Splat;
 using Ixvanex.Replayer;
+using Replayer.Rendering;
 
 namespace Ixvanex.Replayer.Views
 {
@@ -31,7 +32,7 @@ namespace Ixvanex.Replayer.Views
 
                 // WithLatestFrom emits only on hover changes; toggling the tooltip checkbox alone
                 // does not hide or show it until the next hover.
-                ViewModel.CellHover.WithLatestFrom(ViewModel.ToolTipCellChecked, (cell, enabled) =>
+                ViewModel.CellHover.WithLatestFrom(ViewModel.CellToolTipChecked, (cell, enabled) =>
                 {
                     if (!enabled)
                     {

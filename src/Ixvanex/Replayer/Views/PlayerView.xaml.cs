@@ -80,7 +80,7 @@ namespace Ixvanex.Replayer.Views {
                     // Playback buttons are enabled only when there is at least one step; a null or
                     // empty list disables them.
                     ViewModel
-                        .Steps
+                        .WhenAnyValue(v => v.Steps)
                         .Select(s => s != null && s.Any())
                         .ObserveOnDispatcher() // non UI thread -> UI thread
                         .Subscribe(enabled => {

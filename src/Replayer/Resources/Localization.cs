@@ -1,0 +1,91 @@
+// Stand-in for the program's hidden strings: each accessor returns its own name, followed by one
+// placeholder per format argument that its callers pass, so that formatted values still show.
+namespace Replayer.Resources
+{
+    public static class Localization
+    {
+        public static string AmountFormat() => nameof(AmountFormat) + " {0} {1}";
+        public static string AmountTotalFormat() => nameof(AmountTotalFormat) + " {0}";
+        public static string ArrowSeparator() => nameof(ArrowSeparator);
+        public static string BonusFormat() => nameof(BonusFormat) + " {0}";
+        public static string BoostFormat() => nameof(BoostFormat) + " {0} {1}";
+        public static string BoostNegative() => nameof(BoostNegative);
+        public static string BoostPositive() => nameof(BoostPositive);
+        public static string CellPrefix() => nameof(CellPrefix);
+        public static string CheckFailed() => nameof(CheckFailed);
+        public static string CheckPassed() => nameof(CheckPassed);
+        public static string CheckSuffix() => nameof(CheckSuffix);
+        public static string CountFormat() => nameof(CountFormat) + " {0} {1}";
+        public static string CountText() => nameof(CountText) + " {0}";
+        public static string CounterText() => nameof(CounterText) + " {0}";
+        public static string DamageText() => nameof(DamageText) + " {0}";
+        public static string DeathText() => nameof(DeathText);
+        public static string DetailSeparator() => nameof(DetailSeparator);
+        public static string EndSuffix() => nameof(EndSuffix);
+        public static string EntityImagePath() => nameof(EntityImagePath);
+        public static string EntriesPrefix() => nameof(EntriesPrefix);
+        public static string EntryBonusFormat() => nameof(EntryBonusFormat) + " {0}";
+        public static string EntryFormat() => nameof(EntryFormat) + " {0} {1}";
+        public static string EntryListHeader() => nameof(EntryListHeader);
+        public static string FlagActive() => nameof(FlagActive);
+        public static string FlagInactive() => nameof(FlagInactive);
+        public static string FlagOff() => nameof(FlagOff);
+        public static string FlagOn() => nameof(FlagOn);
+        public static string GroupSuffix() => nameof(GroupSuffix);
+        public static string IdleText() => nameof(IdleText);
+        public static string KindSeparator() => nameof(KindSeparator);
+        public static string LeaveSuffix() => nameof(LeaveSuffix);
+        public static string LevelFormat() => nameof(LevelFormat) + " {0}";
+        public static string LinkSeparator() => nameof(LinkSeparator);
+        public static string LinkSuffix() => nameof(LinkSuffix);
+        public static string ListItemPrefix() => nameof(ListItemPrefix);
+        public static string ListSeparator() => nameof(ListSeparator);
+        public static string MarkDetailPrefix() => nameof(MarkDetailPrefix);
+        public static string MarkFlag() => nameof(MarkFlag);
+        public static string MarkNote() => nameof(MarkNote);
+        public static string MarkPrefix() => nameof(MarkPrefix);
+        public static string MarkSeparator() => nameof(MarkSeparator);
+        public static string MarkSuffix() => nameof(MarkSuffix);
+        public static string MultiTargetSeparator() => nameof(MultiTargetSeparator);
+        public static string NameSeparator() => nameof(NameSeparator);
+        public static string NoteSeparator() => nameof(NoteSeparator);
+        public static string NumberFormat() => nameof(NumberFormat) + " {0}";
+        public static string PairSeparator() => nameof(PairSeparator);
+        public static string PathSeparator() => nameof(PathSeparator);
+        public static string PointFormat() => nameof(PointFormat) + " {0}";
+        public static string PointFormat101() => nameof(PointFormat101) + " {0}";
+        public static string PointFormat102() => nameof(PointFormat102) + " {0}";
+        public static string PointFormat120() => nameof(PointFormat120) + " {0}";
+        public static string PointFormat127() => nameof(PointFormat127) + " {0}";
+        public static string PointFormat129() => nameof(PointFormat129) + " {0}";
+        public static string PointFormat78() => nameof(PointFormat78) + " {0}";
+        public static string PointSeparator() => nameof(PointSeparator);
+        public static string PrimaryEntrySeparator() => nameof(PrimaryEntrySeparator);
+        public static string RatioFormat() => nameof(RatioFormat) + " {0} {1}";
+        public static string RuleOff() => nameof(RuleOff);
+        public static string RuleOn() => nameof(RuleOn);
+        public static string SecondaryEntrySeparator() => nameof(SecondaryEntrySeparator);
+        public static string StateActive() => nameof(StateActive);
+        public static string StateDetailFormat() => nameof(StateDetailFormat) + " {0} {1} {2}";
+        public static string StateInactive() => nameof(StateInactive);
+        public static string StateKeyPrefix() => nameof(StateKeyPrefix);
+        public static string SummaryCountFormat() => nameof(SummaryCountFormat) + " {0} {1}";
+        public static string SummaryHeader() => nameof(SummaryHeader);
+        public static string SummaryItemsPrefix() => nameof(SummaryItemsPrefix);
+        public static string SummaryTotalFormat() => nameof(SummaryTotalFormat) + " {0} {1}";
+        public static string TargetPrefix() => nameof(TargetPrefix);
+        public static string TertiaryEntrySeparator() => nameof(TertiaryEntrySeparator);
+        public static string ToggleOff() => nameof(ToggleOff);
+        public static string ToggleOn() => nameof(ToggleOn);
+        public static string ToggleSeparator() => nameof(ToggleSeparator);
+        public static string TransferPrefix() => nameof(TransferPrefix);
+        public static string TransferSeparator() => nameof(TransferSeparator);
+        public static string TripleFormat() => nameof(TripleFormat) + " {0} {1} {2}";
+        public static string TurnText() => nameof(TurnText) + " {0}";
+        public static string UnknownName() => nameof(UnknownName);
+        public static string ValueFormat() => nameof(ValueFormat) + " {0}";
+        public static string ValueSeparator() => nameof(ValueSeparator);
+        public static string ValueSuffix() => nameof(ValueSuffix);
+        public static string WordSeparator() => nameof(WordSeparator);
+    }
+}
