@@ -47,7 +47,7 @@ public class MainVM : ReactiveObject
         // While playing, one step forward every chosen number of seconds; a new speed restarts
         // the wait.
         Playing.CombineLatest(_playingSpeed, (playing, seconds) => playing
-                   ? Observable.Interval(TimeSpan.FromSeconds(seconds), scheduler ?? DefaultScheduler.Instance)
+                   ? Observable.Timer(TimeSpan.FromSeconds(seconds), scheduler ?? DefaultScheduler.Instance).Repeat()
                    : Observable.Never<long>())
                .Switch()
                .Subscribe(_ => _nextRequested.OnNext(false));

@@ -64,7 +64,8 @@ namespace Replayer.Rendering
                 StrokeThickness = 4,
                 Fill = new SolidColorBrush(fillColor) { Opacity = fillOpacity }
             };
-            return PlaceOnCell(polygon, cell);
+            PlaceOnCell(polygon, cell);
+            return polygon;
         }
 
         /// <summary>
@@ -83,7 +84,8 @@ namespace Replayer.Rendering
             Canvas.SetTop(ellipse, 5);
             var canvas = new Canvas { Width = 100, Height = 50, Opacity = opacity, Clip = Geometry.Parse(Diamond) };
             canvas.Children.Add(ellipse);
-            return PlaceOnCell(canvas, cell);
+            PlaceOnCell(canvas, cell);
+            return canvas;
         }
 
         /// <summary>
@@ -106,15 +108,15 @@ namespace Replayer.Rendering
                 },
                 Effect = new DropShadowEffect { BlurRadius = 5, Color = Colors.Black, ShadowDepth = 0, Opacity = 0.7 }
             };
-            return PlaceOnCell(label, cell);
+            PlaceOnCell(label, cell);
+            return label;
         }
 
-        private static T PlaceOnCell<T>(T element, short cell) where T : UIElement
+        private static void PlaceOnCell(UIElement element, short cell)
         {
             var point = GetCellPoint(cell);
             Canvas.SetLeft(element, point.X);
             Canvas.SetTop(element, point.Y);
-            return element;
         }
     }
 }
