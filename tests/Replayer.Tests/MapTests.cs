@@ -63,7 +63,8 @@ namespace Replayer.Tests
 
                 if (row + 2 < 40)
                 {
-                    Assert.Equal(2, CellGeometry.Distance(cell, cell + 2 * CellGeometry.RowLength));
+                    var below = coordinates[cell + 2 * CellGeometry.RowLength];
+                    Assert.Equal((1, -1), (below.GetX() - coordinates[cell].GetX(), below.GetY() - coordinates[cell].GetY()));
                 }
             }
         }

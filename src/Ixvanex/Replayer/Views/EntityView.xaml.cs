@@ -7,7 +7,8 @@ namespace Ixvanex.Replayer.Views
     public partial class EntityView : UserControl
     {
         /// <summary>
-        /// Has no content of its own; EntitiesView sets its DataContext to an entity layout.
+        /// Shows the image of the entity layout that EntitiesView sets as its DataContext, at the
+        /// layout's position.
         /// </summary>
         public EntityView()
         {
