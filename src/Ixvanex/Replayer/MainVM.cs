@@ -37,8 +37,9 @@ public class MainVM : ReactiveObject
     public MainVM(IScheduler? scheduler = null)
     {
         SelectedStep = this.WhenAnyValue(v => v.StepSelected);
-        Cells = this.WhenAnyValue(v => v.State).WhereNotNull().Select(s => s.Cells);
-        StartPoses = this.WhenAnyValue(v => v.State).WhereNotNull().Select(s => s.StartPositions);
+        var state = this.WhenAnyValue(v => v.State).WhereNotNull();
+        Cells = state.Select(s => s.Cells);
+        StartPoses = state.Select(s => s.StartPositions);
         CellSelected = _cellSelected.CombineLatest(SelectedStep, CreateFrame);
         EntitiesInfo = SelectedStep.Select(GetEntitiesInfo);
         Insight = Observable.CombineLatest(InsightEnableChecked, InsightDistanceChecked, InsightWithEntityChecked,
