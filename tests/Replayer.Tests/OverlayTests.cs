@@ -1,10 +1,22 @@
+using System;
+using System.IO;
 using System.Linq;
 using Ixvanex.Serialization.Enums;
+using Replayer.Resources;
 
 namespace Replayer.Tests
 {
     public class OverlayTests
     {
+        [Fact]
+        public void PlaceholderPicture_StandsBesideTheProgramUnderThePathTheViewsOpen()
+        {
+            // The views open it as a relative path, so from the folder the program is started in.
+            var picture = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, Localization.EntityImagePath()));
+
+            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, picture[..4]);
+        }
+
         [Fact]
         public void EntitiesInfo_KeepsEveryFighterInOrderWithNoMarkerWhereAbsent()
         {
