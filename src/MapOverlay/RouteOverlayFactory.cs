@@ -59,10 +59,12 @@ namespace MapOverlay {
                     // draw above the hit labels when both land on one cell.
                     DeathEntry[] deaths = route.Deaths;
                     for (int index = 0; index < deaths.Length; index++) {
-                        // The key is resolved to a cell on the current board state. The result is
-                        // cast to short without the -1 check that the flag case does.
-                        short cell = (short) (VisualHelpers.GetCodeByKey(deaths[index].TargetId, board.Markers));
-                        yield return VisualHelpers.CreateLabel(cell, Localization.DeathText(), System.Windows.Media.Colors.Red, true, 35);
+                        // The key is resolved to a cell on the current board state. As in the flag
+                        // case, -1 means the fighter is no longer on the board, and no label is drawn.
+                        int cell = VisualHelpers.GetCodeByKey(deaths[index].TargetId, board.Markers);
+                        if (cell != -1) {
+                            yield return VisualHelpers.CreateLabel((short) cell, Localization.DeathText(), System.Windows.Media.Colors.Red, true, 35);
+                        }
                     }
                     break;
                 }
@@ -252,7 +254,9 @@ namespace MapOverlay {
         private static IEnumerable<FrameworkElement> CreateHitLabels(RouteStep route, ReplayData board) {
             // Groups hits by coordinate, so each target gets exactly one label showing the summed
             // weights. Comparing doubles with Equals groups only exact matches.
-            foreach (double target in route.Hits.Select(hit => hit.Coordinate).Distinct()) {
+            // A target that is no longer on the board, as a fighter the route killed may be, gets
+            // no label.
+            foreach (double target in route.Hits.Select(hit => hit.Coordinate).Distinct().Where(key => VisualHelpers.GetCodeByKey(key, board.Markers) != -1)) {
                 // This rescans all hits once per distinct target, which is quadratic in the hit
                 // count.
                 HitEntry[] hits = route.Hits.Where(hit => hit.Coordinate.Equals(target)).ToArray();

@@ -79,12 +79,12 @@ namespace Ixvanex.Replayer
             else
             {
                 var arg = args[0];
-                // The path travels as the copy-data payload. cbData is its length plus one for the
-                // terminating null, e.g. 12 for an 11-character path.
+                // The path travels as the copy-data payload, in UTF-16. cbData is its size in bytes
+                // with the terminating null, e.g. 24 for an 11-character path.
                 var cds = new NativeMethods.COPYDATASTRUCT
                 {
                     dwData = new IntPtr(3),
-                    cbData = arg.Length + 1,
+                    cbData = (arg.Length + 1) * sizeof(char),
                     lpData = arg
                 };
 

@@ -307,8 +307,8 @@ public partial class MainWindow : ReactiveWindow<MainVM>
         if (msg == NativeMethods.WM_COPYDATA)
         {
             handled = true;
-            // lpData is marshalled as an ANSI string, so the sending side must fill it in the same
-            // way.
+            // lpData is marshalled as a UTF-16 string, so the sending side must fill it in the
+            // same way.
             NativeMethods.COPYDATASTRUCT lParamStruct = (NativeMethods.COPYDATASTRUCT)Marshal.PtrToStructure(lParam, typeof(NativeMethods.COPYDATASTRUCT));
             ViewModel.OpenReplayAsync(lParamStruct.lpData);
         }
@@ -395,7 +395,7 @@ internal class NativeMethods
     {
         public IntPtr dwData;
         public int cbData;
-        [MarshalAs(UnmanagedType.LPStr)]
+        [MarshalAs(UnmanagedType.LPWStr)]
         public string lpData;
     }
 }

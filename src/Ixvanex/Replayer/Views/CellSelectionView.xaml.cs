@@ -55,11 +55,11 @@ namespace Ixvanex.Replayer.Views
         }
 
         /// <summary>
-        /// The marker is built again on every activation, so its children are added a second time
-        /// if the control is activated more than once.
+        /// The marker is built again on every activation, so its old children are removed first.
         /// </summary>
         private void InitializeSelectionElement()
         {
+            Selection.Children.Clear();
             var brush = new SolidColorBrush(Color.FromRgb(255, 102, 0));
             // The diamond runs across the points (0,25), (50,0), (100,25) and (50,50), which fill
             // the 100×50 cell box.

@@ -34,8 +34,9 @@ namespace Ixvanex.Replayer.Views
                         var wrapper = TabControl.ItemsSource?.Cast<TabItem>();
                         var tabItems = wrapper?.Skip(1).ToArray() ?? new TabItem[] { };
                         // Comparing titles in order means any reorder, addition or removal
-                        // triggers a full rebuild.
-                        if (tabItems.Select(t => t.Header.ToString()).SequenceEqual(entities.Select(e => e.Title)))
+                        // triggers a full rebuild. With no tabs yet, they are always built, so an
+                        // empty first list still gives the selected-cell tab.
+                        if (wrapper != null && tabItems.Select(t => t.Header.ToString()).SequenceEqual(entities.Select(e => e.Title)))
                         {
                             UpdateTabs(tabItems, entities);
                             return;

@@ -1,6 +1,7 @@
 using ReactiveUI;
 using System;
 using System.Linq;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -27,8 +28,6 @@ namespace Ixvanex.Replayer.Views
                 InsightCanvas.Width = 1450;
                 InsightCanvas.Height = 1025;
 
-                // This subscription is not added to the activation disposables, so it outlives
-                // deactivation.
                 ViewModel.Insight.ObserveOnDispatcher()
                     .Subscribe(insight =>
                     {
@@ -66,7 +65,7 @@ namespace Ixvanex.Replayer.Views
                             var text = VisualHelpers.CreateLabel(actionSequenceCellId, actionOrderText, actionsCellColor, true, 20);
                             InsightCanvas.Children.Add(text);
                         }
-                    });
+                    }).DisposeWith(dispose);
             });
         }
     }
